@@ -110,7 +110,7 @@ public static class Program {
 		GameObject deathEffect = Prefab ("DeathEffect");
 		for (int i = 0; i < 3; i++) {
 			GameObject enemy = new GameObject ("Enemy" + i) { tag = "Enemy", layer = 9 };
-			enemy.transform.position = new Vector3 (-6 + 6 * i, 6, 0);
+			enemy.transform.position = new Vector3 (-6 + 6 * i, 12, 0);
 			enemy.AddComponent<Rigidbody2D> ();
 			enemy.AddComponent<CircleCollider2D> ();
 			EnemyScript script = enemy.AddComponent<EnemyScript> ();

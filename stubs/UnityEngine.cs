@@ -198,8 +198,21 @@ namespace UnityEngine {
 	}
 
 	public static class Physics2D {
+		// The nearest enabled collider on the ray within the distance whose layer is in the mask; a ray
+		// that starts inside one hits it.
 		public static RaycastHit2D Raycast (Vector2 origin, Vector2 direction, float distance, int layerMask) {
-			return new RaycastHit2D ();
+			RaycastHit2D hit = new RaycastHit2D ();
+			Vector2 d = direction.normalized;
+			foreach (CircleCollider2D c in Engine.Colliders ()) {
+				Vector2 f = origin - (Vector2)c.transform.position;
+				float b = f.x * d.x + f.y * d.y, e = f.x * f.x + f.y * f.y - c.radius * c.radius;
+				float along = e <= 0 ? 0 : -b - (float)Math.Sqrt (b * b - e);
+				if ((layerMask & 1 << c.gameObject.layer) != 0 && along >= 0 && along <= distance) {
+					distance = along;
+					hit.collider = c;
+				}
+			}
+			return hit;
 		}
 	}
 
@@ -211,6 +224,7 @@ namespace UnityEngine {
 		internal static int frame, levelToLoad = -1;
 		internal static List<Object> doomed = new List<Object> ();
 		static List<Routine> routines = new List<Routine> ();
+		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)> ();
 
 		internal class Routine {
 			public MonoBehaviour owner;
@@ -224,6 +238,7 @@ namespace UnityEngine {
 			objects.Clear ();
 			routines.Clear ();
 			doomed.Clear ();
+			touching.Clear ();
 			Application.loadedLevel = level;
 			BuildLevel (level);
 		}
@@ -232,6 +247,7 @@ namespace UnityEngine {
 			frame++;
 			now = frame * (double)Time.deltaTime;
 			Broadcast ("FixedUpdate");
+			Physics ();
 			Broadcast ("Update");
 			List<Routine> ready = routines.FindAll (r => r.frame < frame && r.due <= now + 1e-6);
 			routines.RemoveAll (ready.Contains);
@@ -272,6 +288,55 @@ namespace UnityEngine {
 			}
 			foreach (MonoBehaviour m in Scripts (objects.ToArray ())) {
 				Send (m, message);
+			}
+		}
+
+		internal static List<CircleCollider2D> Colliders () {
+			List<CircleCollider2D> all = new List<CircleCollider2D> ();
+			foreach (GameObject o in objects) {
+				CircleCollider2D c = o.GetComponent<CircleCollider2D> ();
+				if (o.activeSelf && c != null && c.enabled) {
+					all.Add (c);
+				}
+			}
+			return all;
+		}
+
+		// Bodies move and turn; then each pair of colliders that starts to overlap is told, both ways.
+		static void Physics () {
+			foreach (GameObject o in objects.ToArray ()) {
+				Rigidbody2D body = o.GetComponent<Rigidbody2D> ();
+				if (o.activeSelf && body != null) {
+					body.velocity = body.velocity * (1 / (1 + body.drag * Time.deltaTime));
+					o.transform.position = o.transform.position + (Vector3)(body.velocity * Time.deltaTime);
+					o.transform.rotation.angle += body.angularVelocity * Time.deltaTime;
+				}
+			}
+			List<CircleCollider2D> all = Colliders ();
+			HashSet<(Collider2D, Collider2D)> overlapping = new HashSet<(Collider2D, Collider2D)> ();
+			for (int i = 0; i < all.Count; i++) {
+				for (int j = i + 1; j < all.Count; j++) {
+					if (Vector2.Distance (all [i].transform.position, all [j].transform.position) < all [i].radius + all [j].radius) {
+						overlapping.Add ((all [i], all [j]));
+					}
+				}
+			}
+			foreach ((Collider2D a, Collider2D b) in overlapping) {
+				if (!touching.Contains ((a, b))) {
+					Meet (a, b);
+					Meet (b, a);
+				}
+			}
+			touching = overlapping;
+		}
+
+		static void Meet (Collider2D self, Collider2D other) {
+			foreach (MonoBehaviour m in Scripts (new[] { self.gameObject })) {
+				if (self.isTrigger || other.isTrigger) {
+					Send (m, "OnTriggerEnter2D", other);
+				} else {
+					Send (m, "OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject });
+				}
 			}
 		}
 

@@ -32,13 +32,13 @@ public class InfectionBar : MonoBehaviour {
 
 	void Update () {
 		// Bar value is rebuilt from both cells each frame, which overwrites any change made by the
-		// Infect and Ouch methods. With both cells at the cap of 10 it reaches 100, and the check
-		// below needs strictly more.
+		// Infect and Ouch methods. With both cells at the cap of 10 it reaches 100, which the check
+		// below takes as a win.
 		infectionBar.value = Node01.infectionSize*5 + Node02.infectionSize*5;
-		if (infectionBar.value > 100) {
+		if (infectionBar.value >= 100) {
 			print ("WINNER");
 			// Update keeps running, so a new WinScene coroutine starts every frame the value stays
-			// above 100.
+			// at 100.
 			StartCoroutine (WinScene ());
 		}
 	}

@@ -192,4 +192,24 @@ public class GameTests {
 		Program.Play ("4 0 0 0 0");
 		Assert.True (player.Panel.color.a > 0.85f && player.TheText.color.a > 0.99f);
 	}
+
+	[Fact]
+	public void BothCellsFullWinThenTheMenuLoads () {
+		Program.Start (2);
+		Program.Play ("0.02 0 0 0 0");
+		foreach (string name in new[] { "InfectionPoint1", "InfectionPoint2" }) {
+			Find<InfectionPointScript> (name).isInfected = true;
+			Find<InfectionPointScript> (name).infectionSize = 9.9f;
+		}
+		Text text = Find<Text> ("TheText");
+		Program.Play ("2 0 0 0 0");
+		Assert.Equal (100f, Find<Slider> ("InfectionBar").value);
+		Program.Play ("4 0 0 0 0");
+		Assert.EndsWith ("YOU WIN!", text.text);
+		Program.Play ("4 0 0 0 0");
+		Assert.True (text.color.a >= 1);
+		Assert.Equal (2, Application.loadedLevel);
+		Program.Play ("4 0 0 0 0");
+		Assert.Equal (0, Application.loadedLevel);
+	}
 }

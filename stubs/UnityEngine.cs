@@ -249,8 +249,9 @@ namespace UnityEngine {
 			Broadcast ("FixedUpdate");
 			Physics ();
 			Broadcast ("Update");
-			List<Routine> ready = routines.FindAll (r => r.frame < frame && r.due <= now + 1e-6);
-			routines.RemoveAll (ready.Contains);
+			Predicate<Routine> due = r => r.frame < frame && r.due <= now + 1e-6;
+			List<Routine> ready = routines.FindAll (due);
+			routines.RemoveAll (due);
 			ready.ForEach (Step);
 			foreach (Object o in doomed) {
 				if (o is Component c) {
